@@ -19,13 +19,13 @@ namespace DownLoadMT
         {
             if (File.Exists(filename))
                 File.Delete(filename);
-            string url = $"https://updates.example/{filename}";
+            string url = $"{Environment.GetEnvironmentVariable("UPDATES_URL") ?? "https://updates.example"}/{filename}";
             await DownloadFile(filename, url);
-            string path = @"C:\Users\" + Environment.UserName + @"\AppData\Roaming\MetaQuotes\Terminal";
+            string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "MetaQuotes", "Terminal");
             string[] dirs = Directory.GetDirectories(path, "Experts", SearchOption.AllDirectories);
             foreach (var dir in dirs)
             {
-                string desfile = dir + @"\" + filename;
+                string desfile = Path.Combine(dir, filename);
                 if (File.Exists(desfile))
                     File.Delete(desfile);
                 File.Copy(@filename, @desfile);
