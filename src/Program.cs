@@ -15,12 +15,12 @@ namespace DownLoadMT
             UpdateRevision("TrackingMT5.mq5");
             Console.ReadLine();
         }
-        public static async void UpdateRevision(string filename)
+        public static void UpdateRevision(string filename)
         {
             if (File.Exists(filename))
                 File.Delete(filename);
             string url = $"{Environment.GetEnvironmentVariable("UPDATES_URL") ?? "https://updates.example"}/{filename}";
-            await DownloadFile(filename, url);
+            DownloadFile(filename, url).Wait();
             string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "MetaQuotes", "Terminal");
             string[] dirs = Directory.GetDirectories(path, "Experts", SearchOption.AllDirectories);
             foreach (var dir in dirs)
@@ -41,6 +41,7 @@ namespace DownLoadMT
                 | SecurityProtocolType.Tls11
                 | SecurityProtocolType.Tls12;
             var response = await httpClient.GetAsync(url);
+            response.EnsureSuccessStatusCode();
             using (var fs = new
                 FileStream(@file, FileMode.CreateNew))
             {

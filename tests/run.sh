@@ -13,14 +13,11 @@ terminals=$tmp/MetaQuotes/Terminal
 mkdir -p "$terminals/A/MQL4/Experts" "$terminals/B/MQL5/Experts" "$tmp/work"
 echo older >"$terminals/A/MQL4/Experts/TrackingMT4.ex4"
 echo stale >"$tmp/work/TrackingMT5.mq5"
-cd "$tmp/work" && touch "$tmp/out"
-{
-    for i in {1..600}; do
-        [ "$(wc -l <"$tmp/out")" -ge 8 ] && break
-        sleep 0.1
-    done
-    echo
-} | UPDATES_URL=http://127.0.0.1:$port XDG_CONFIG_HOME=$tmp "$root/src/bin/Debug/net10.0/DownLoadMT" >"$tmp/out" || fail "exit code $?: $(cat "$tmp/out")"
+cd "$tmp/work"
+run() { UPDATES_URL=http://127.0.0.1:$port${1-} XDG_CONFIG_HOME=$tmp "$root/src/bin/Debug/net10.0/DownLoadMT" </dev/null >"$tmp/out" 2>&1; }
+run /missing && fail "an error status passes"
+grep -qx older "$terminals/A/MQL4/Experts/TrackingMT4.ex4" || fail "an error page replaced a copy"
+run || fail "exit code $?: $(cat "$tmp/out")"
 for file in TrackingMT4.ex4 TrackingMT4.mq4 TrackingMT5.ex5 TrackingMT5.mq5; do
     for copy in "$terminals"/{A/MQL4,B/MQL5}/Experts/$file; do
         cmp -s "$root/stubs/$file" "$copy" || fail "$copy differs from the served file"
